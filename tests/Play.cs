@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using Common;
 using UnityEngine;
 using Xunit;
@@ -14,6 +15,12 @@ using Xunit;
 public abstract class Play
 {
     private readonly StringWriter _printed = new StringWriter();
+
+    /// <summary>
+    /// Tests run on pool threads; the scripts' Task.Delay timers need a free one while a test
+    /// blocks in paced frames.
+    /// </summary>
+    static Play() => ThreadPool.SetMinThreads(8, 8);
 
     protected Play()
     {
@@ -31,12 +38,12 @@ public abstract class Play
     }
 
     /// <summary>
-    /// Frames paced to real time, for the scripts' Task.Delay waits.
+    /// Frames paced to real time, for the scripts' Task.Delay waits, with what is held.
     /// </summary>
-    protected static void Wait(float seconds)
+    protected static void Wait(float seconds, string held = "")
     {
         Engine.RealTime = true;
-        Type("x" + (int)(seconds / Engine.FrameLength));
+        Type(held + " x" + (int)(seconds / Engine.FrameLength));
         Engine.RealTime = false;
     }
 
