@@ -174,6 +174,7 @@ namespace Robot
             _lineRenderer.GetPositions(positions);
             positions[0].z = _rayOrigin.transform.position.z;
             positions[1].z = positions[0].z + _shootDistance;
+            _lineRenderer.SetPositions(positions);
         }
 
         private void OnDrawGizmos()

@@ -39,7 +39,8 @@ namespace Robot
         [ContextMenu("Modify radius")]
         private void ModifyRadius()
         {
-
+            // The marker's diameter is twice ShootArea, the radius of the cannon's gizmo and sphere cast.
+            _areaInstance.transform.localScale = Vector3.one * (_associatedCannon.ShootArea * 2);
         }
     }
 }
