@@ -217,7 +217,7 @@ namespace UnityEngine
         public void Invoke(string methodName, float time) => Engine.Invoke(this, methodName, time);
     }
 
-    public enum Space { World, Self }
+    public enum Space { World }
 
     /// <summary>
     /// Position and rotation are kept local to the parent, so children follow it.
@@ -269,9 +269,12 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>
+        /// Only world space is called.
+        /// </summary>
         public void Translate(Vector3 translation, Space relativeTo)
         {
-            position += relativeTo == Space.World ? translation : rotation * translation;
+            position += translation;
         }
 
         public void Rotate(Vector3 axis, float angle)
