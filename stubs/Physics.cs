@@ -88,13 +88,12 @@ namespace UnityEngine
 
         private static void Tell((SphereCollider, SphereCollider) pair, string message)
         {
-            foreach (var component in pair.Item1.gameObject._components.ToList())
+            foreach (var (target, other) in new[] { pair, (pair.Item2, pair.Item1) })
             {
-                Engine.Send(component, message, pair.Item2);
-            }
-            foreach (var component in pair.Item2.gameObject._components.ToList())
-            {
-                Engine.Send(component, message, pair.Item1);
+                foreach (var component in target.gameObject._components.ToList())
+                {
+                    Engine.Send(component, message, other);
+                }
             }
         }
 
