@@ -15,8 +15,8 @@ namespace FMODUnity
     public static class RuntimeManager
     {
         /// <summary>
-        /// "path start" from stopped, "path stop MODE" from playing, "path name=value" for a
-        /// parameter's new value.
+        /// "path start" on each start (a start while playing restarts the event, as in FMOD),
+        /// "path stop MODE" from playing, "path name=value" for a parameter's new value.
         /// </summary>
         public static readonly List<string> Log = new List<string>();
 
@@ -28,6 +28,8 @@ namespace FMOD.Studio
 {
     public enum STOP_MODE { ALLOWFADEOUT, IMMEDIATE }
 
+    public enum PLAYBACK_STATE { PLAYING, STOPPED }
+
     public struct EventInstance
     {
         private readonly EventState _state;
@@ -36,11 +38,8 @@ namespace FMOD.Studio
 
         public void start()
         {
-            if (!_state.Playing)
-            {
-                _state.Playing = true;
-                FMODUnity.RuntimeManager.Log.Add(_state.Path + " start");
-            }
+            _state.Playing = true;
+            FMODUnity.RuntimeManager.Log.Add(_state.Path + " start");
         }
 
         public void stop(STOP_MODE mode)
@@ -50,6 +49,18 @@ namespace FMOD.Studio
                 _state.Playing = false;
                 FMODUnity.RuntimeManager.Log.Add(_state.Path + " stop " + mode);
             }
+        }
+
+        public void getPlaybackState(out PLAYBACK_STATE state)
+        {
+            state = _state.Playing ? PLAYBACK_STATE.PLAYING : PLAYBACK_STATE.STOPPED;
+        }
+
+        /// <summary>
+        /// No sound is made here, so there is nothing native to free.
+        /// </summary>
+        public void release()
+        {
         }
 
         public void setParameterValue(string name, float value)
