@@ -144,6 +144,7 @@ public class PickObjectController : PlayerInput
                 Destroy(_pickedPiece.gameObject);
                 _RepairSoundInstance.start();
             }
+            _pickedPiece = null;
         }
     }
 }

@@ -147,7 +147,7 @@ public class ArenaJobTests : Play
     }
 
     [Fact]
-    public void J8_a_killed_scavenger_drops_its_piece_and_is_removed_and_marked_on_the_HUD()
+    public void J8_a_killed_scavenger_drops_what_it_carries_only_and_is_removed_and_marked_on_the_HUD()
     {
         Deliver(PlayerNum.Player1);
         Wait(0.6f);
@@ -156,13 +156,20 @@ public class ArenaJobTests : Play
         scavenger.position = Pieces().First().position;
         Press("ActionP3");
         var piece = scavenger.GetComponent<PickObjectController>().AnchorReference.Cast<Transform>().Single();
-        scavenger.position = RightCannon.ZoneOfShoot;
+        var other = Scavenger(PlayerNum.Player4).transform;
+        other.position = Pieces().First().position;
+        Press("ActionP4");
+        var dropped = other.GetComponent<PickObjectController>().AnchorReference.Cast<Transform>().Single();
+        Press("ActionP4");
+        var droppedAt = dropped.position;
+        scavenger.position = other.position = RightCannon.ZoneOfShoot;
         Printed();
 
         Type("ActionP1");
         Wait(0.3f);
-        Assert.True(scavenger == null);
+        Assert.True(scavenger == null && other == null);
         Assert.True(piece != null && piece.parent == null);
+        Assert.Equal(droppedAt, dropped.position);
         Assert.Contains("audio event:/Scavenger/Death start", Printed());
         Assert.False(Hud.P3Avatar.enabled || Hud.P3Text.enabled);
         Assert.True(Hud.P3KilledAvatar.enabled);
