@@ -57,15 +57,8 @@ namespace UnityEngine
 
         public static Quaternion identity => new Quaternion(0, 0, 0, 1);
 
-        /// <summary>
-        /// An all-zero quaternion (a field never set) acts as identity.
-        /// </summary>
-        private Quaternion Valid => x == 0 && y == 0 && z == 0 && w == 0 ? identity : this;
-
         public static Quaternion operator *(Quaternion a, Quaternion b)
         {
-            a = a.Valid;
-            b = b.Valid;
             return new Quaternion(
                 a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
                 a.w * b.y - a.x * b.z + a.y * b.w + a.z * b.x,
@@ -75,7 +68,6 @@ namespace UnityEngine
 
         public static Vector3 operator *(Quaternion q, Vector3 v)
         {
-            q = q.Valid;
             var u = new Vector3(q.x, q.y, q.z);
             var t = Vector3.Cross(u, v) * 2;
             return v + t * q.w + Vector3.Cross(u, t);
@@ -83,7 +75,6 @@ namespace UnityEngine
 
         public static Quaternion Inverse(Quaternion q)
         {
-            q = q.Valid;
             return new Quaternion(-q.x, -q.y, -q.z, q.w);
         }
 
@@ -124,8 +115,6 @@ namespace UnityEngine
         /// </summary>
         public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
         {
-            from = from.Valid;
-            to = to.Valid;
             float dot = from.x * to.x + from.y * to.y + from.z * to.z + from.w * to.w;
             if (dot < 0)
             {

@@ -102,6 +102,7 @@ public class ArenaJobTests : Play
         Board();
         var robot = Find("Robot").transform;
         var bone = Find("CockpitBone").transform;
+        Assert.Equal("(1.50, 0.00, 12.00)", RightCannon.ZoneOfShoot.ToString());
         Printed();
 
         Type("HorizontalP2=1 x30");

@@ -29,6 +29,10 @@ namespace Robot
         private void Awake()
         {
             _instance = FMODUnity.RuntimeManager.CreateInstance(path);
+            // The aim starts from the bone's own rotation until the first turn.
+            _lastValidRotation = _cockpitBone.rotation;
+            _lastValidForward = _cockpitBone.forward;
+            _lastValidRight = _cockpitBone.right;
         }
 
         protected override void LateUpdate()
