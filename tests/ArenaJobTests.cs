@@ -91,8 +91,10 @@ public class ArenaJobTests : Play
         Assert.Equal(8 + 2, All("Particles(Clone)").Count);
         Assert.True(Hud.BatteryPanel.activeSelf);
         Assert.InRange(int.Parse(Hud.BatteryText.text.TrimEnd('%')), 90, 100);
+        Type("x5");
         string printed = Printed();
         Assert.Contains("audio event:/Robot/On start", printed);
+        Assert.DoesNotContain("audio event:/Robot/On stop", printed);
         Assert.Contains("audio event:/Music/Game KillerBotOn=1", printed);
     }
 

@@ -68,8 +68,8 @@ namespace Robot
         protected override void StopDoThings()
         {
             _isInMovement = false;
-            // Also stops the robot-on sound, so it is not heard again until StartRobotSound.
-            StopRobotSounds();
+            // Only the movement sound: the robot-on sound plays until StopRobotSounds.
+            _MovementEventInstance.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
         }
 
         public void StopRobotSounds()
