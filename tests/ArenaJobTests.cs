@@ -27,7 +27,7 @@ public class ArenaJobTests : Play
         Assert.Equal("(1.00, 0.00, 0.00)", scavenger.transform.forward.ToString());
         Assert.Equal("(0.00, 0.00, -1.00)", scavenger.GetComponent<Scavenger>().PlayerIndicator.transform.parent.forward.ToString());
         Assert.True(scavenger.GetComponent<Animator>().Parameters["IsRunning"] && particles.isPlaying);
-        Assert.Contains("audio event:/Scavenger/Steps start", Printed());
+        Assert.Single(Printed().Split('\n'), line => line == "audio event:/Scavenger/Steps start");
 
         Type("");
         Assert.False(scavenger.GetComponent<Animator>().Parameters["IsRunning"] || particles.isPlaying);

@@ -28,8 +28,13 @@ namespace Movement
                 transform.forward = new Vector3(HorizontalAxisValue, 0, VerticalAxisValue).normalized;
                 transform.Translate(transform.forward * Speed * Time.deltaTime, Space.World);
 
-                // Called every moving frame; stopped immediately once input ends.
-                _instance.start();
+                // Started from stopped only, since a start while playing restarts the steps;
+                // stopped immediately once input ends.
+                _instance.getPlaybackState(out FMOD.Studio.PLAYBACK_STATE state);
+                if (state == FMOD.Studio.PLAYBACK_STATE.STOPPED)
+                {
+                    _instance.start();
+                }
             }
             else
             {
