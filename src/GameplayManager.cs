@@ -207,17 +207,17 @@ public class GameplayManager : MonoSingleton<GameplayManager>
             {
                 OnNewPieceWon(player.PlayerId, 0);
             }
-            if(OnDestroyAllPieces != null)
-            {
-                OnDestroyAllPieces();
-            }
+        }
+        if(OnDestroyAllPieces != null)
+        {
+            OnDestroyAllPieces();
+        }
 
-            if (_players.Count == 2)
+        if (_players.Count == 2)
+        {
+            if (_players.Count(p => p.IsDrivingMachine) == 2)
             {
-                if (_players.Count(p => p.IsDrivingMachine) == 2)
-                {
-                    Invoke("GoToVictoryScene", 1);
-                }
+                Invoke("GoToVictoryScene", 1);
             }
         }
     }

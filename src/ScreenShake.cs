@@ -18,7 +18,7 @@ public class ScreenShake : MonoBehaviour {
     {
         _cpu.RightCannon.OnShootOnDust += OnShootOnDust;
         // The rest position is captured once. Update resets to it whenever no shake is running.
-        initialPosition = this.transform.position;
+        initialPosition = this.transform.localPosition;
     }
 
     private void OnDestroy()
