@@ -27,6 +27,11 @@ public class CreateNewPlayer : PlayerInput
         _instance = RuntimeManager.CreateInstance(path);
     }
 
+    private void OnDestroy()
+    {
+        _instance.release();
+    }
+
     protected override void Update()
     {
         // Once ready, input is no longer polled, so later presses cannot spawn a second player for

@@ -164,6 +164,9 @@ public class GameplayManager : MonoSingleton<GameplayManager>
         // instance.
         Destroy(transform.gameObject);
         GoToMainMenu();
+        // The next manager makes its own instances; these are freed once they stop.
+        _FMODEventInstance.release();
+        _musicInstance.release();
     }
 
     public void GenerateNewPieces()

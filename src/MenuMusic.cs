@@ -21,6 +21,12 @@ public class MenuMusic : MonoBehaviour
         _instance.start();
     }
 
+    private void OnDestroy()
+    {
+        StopMusic();
+        _instance.release();
+    }
+
     internal void StopMusic()
     {
         _instance.stop(FMOD.Studio.STOP_MODE.ALLOWFADEOUT);

@@ -32,6 +32,12 @@ public class PickObjectController : PlayerInput
         _RepairSoundInstance = RuntimeManager.CreateInstance(repairSoundPath);
     }
 
+    private void OnDestroy()
+    {
+        _PickSoundInstance.release();
+        _RepairSoundInstance.release();
+    }
+
     protected override void Update()
     {
         base.Update();

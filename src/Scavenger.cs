@@ -57,7 +57,9 @@ public class Scavenger : MonoBehaviour
 
     private void OnDestroy()
     {
-        // Starting the event here makes the sound play when this scavenger is removed.
+        // Starting the event here makes the sound play when this scavenger is removed; released,
+        // it is freed once it ends.
         _instance.start();
+        _instance.release();
     }
 }

@@ -45,6 +45,7 @@ namespace Movement
         private void OnDestroy()
         {
             _instance.stop(FMOD.Studio.STOP_MODE.IMMEDIATE);
+            _instance.release();
         }
 
         private void OnDisable()

@@ -89,6 +89,7 @@ namespace Robot
             _rightCannon.OnActionDone -= OnShoot;
             _legs.OnActionStarted -= OnStartRunning;
             _legs.OnActionFinished -= OnStopRunning;
+            _instance.release();
         }
 
         private void Update()

@@ -56,6 +56,11 @@ namespace Robot
             _instance = FMODUnity.RuntimeManager.CreateInstance(path);
         }
 
+        private void OnDestroy()
+        {
+            _instance.release();
+        }
+
         protected override void LateUpdate()
         {
             base.LateUpdate();

@@ -35,6 +35,11 @@ namespace Robot
             _lastValidRight = _cockpitBone.right;
         }
 
+        private void OnDestroy()
+        {
+            _instance.release();
+        }
+
         protected override void LateUpdate()
         {
             // Reapplied every frame so animation cannot override the aimed rotation of the bone.

@@ -31,6 +31,13 @@ namespace Robot
             _RobotOnEventInstance = FMODUnity.RuntimeManager.CreateInstance(RobotOnEventPath);
         }
 
+        private void OnDestroy()
+        {
+            StopRobotSounds();
+            _MovementEventInstance.release();
+            _RobotOnEventInstance.release();
+        }
+
         protected override void GetInput()
         {
             _movementTarget.x = Input.GetAxisRaw(_seat.HorizontalAxis);
