@@ -57,8 +57,7 @@ public class Scavenger : MonoBehaviour
 
     private void OnDestroy()
     {
-        // Starting the event here makes the sound play when this scavenger is removed; released,
-        // it is freed once it ends.
+        // Starting the event here makes the sound play when this scavenger is removed.
         _instance.start();
         _instance.release();
     }
