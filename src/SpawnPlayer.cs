@@ -1,5 +1,4 @@
 using Animations;
-using Inputs;
 using UnityEngine;
 
 public class SpawnPlayer : MonoBehaviour {

@@ -1,8 +1,6 @@
 using Movement;
-using System.ComponentModel.Design;
 using System.Threading.Tasks;
 using UnityEngine;
-using Random = UnityEngine.Random;
 
 namespace Robot
 {
