@@ -4,10 +4,6 @@ using UnityEngine;
 
 namespace Robot
 {
-    /// <summary>
-    /// Base for one robot seat: each LateUpdate reads input and either runs the action or stops it,
-    /// firing start, done and finished events.
-    /// </summary>
     public class Cannon : Controller
     {
         public delegate void OnShootOnDustDelegate();

@@ -2,6 +2,10 @@ using UnityEngine;
 
 namespace Robot
 {
+    /// <summary>
+    /// Base for one robot seat: each LateUpdate reads input and either runs the action or stops it,
+    /// firing start, done and finished events.
+    /// </summary>
     public abstract class Controller : MonoBehaviour
     {
         public delegate void OnActionStartedDelegate();
