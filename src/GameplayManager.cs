@@ -131,9 +131,8 @@ public class GameplayManager : MonoSingleton<GameplayManager>
             {
                 OnPiecesCompleted(player);
             }
-            var playerToKill = _players.First(p => p.PlayerId == player);
-            playerToKill.GO.SetActive(false);
-            playerToKill.IsDrivingMachine = true;
+            playerData.GO.SetActive(false);
+            playerData.IsDrivingMachine = true;
         }
     }
 

@@ -9,23 +9,17 @@ namespace Common
         /// </summary>
         public static string GetHorizontalAxisNameByPlayer(PlayerNum player)
         {
-            string num = ((int)player).ToString();
-
-            return $"HorizontalP{num}";
+            return $"HorizontalP{(int)player}";
         }
 
         public static string GetVerticalAxisNameByPlayer(PlayerNum player)
         {
-            string num = ((int)player).ToString();
-
-            return $"VerticalP{num}";
+            return $"VerticalP{(int)player}";
         }
 
         public static string GetActionAxisNameByPlayer(PlayerNum player)
         {
-            string num = ((int)player).ToString();
-
-            return $"ActionP{num}";
+            return $"ActionP{(int)player}";
         }
     }
 }

@@ -110,8 +110,7 @@ namespace Robot
             // Hits at most four colliders per shot, the size of _hits; extra players in the zone
             // are not reported.
             int hits = Physics.SphereCastNonAlloc(ZoneOfShoot, _shootArea, Vector3.up, _hits, _shootArea, _scavengerLayer);
-            int total = hits;
-            for (int i = 0; i < total; i++)
+            for (int i = 0; i < hits; i++)
             {
                 var hit = _hits[i];
                 if (hit.collider != null)
