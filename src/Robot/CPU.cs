@@ -23,7 +23,6 @@ namespace Robot
         private Scavenger _scavengerCockpit;
         private GameObject _scavengerLegsGO;
         private Scavenger _scavengerLegs;
-        private PiecesCounterUI _counterUI;
 
         [FMODUnity.EventRef]
         public string path;
