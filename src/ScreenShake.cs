@@ -12,7 +12,7 @@ public class ScreenShake : MonoBehaviour {
     private float shakeDuration;
 
     Vector3 initialPosition;
-    private float _currenShakeTime;
+    private float _currentShakeTime;
 
     void Awake()
     {
@@ -28,16 +28,16 @@ public class ScreenShake : MonoBehaviour {
 
     void Update()
     {
-        if(_currenShakeTime > 0)
+        if(_currentShakeTime > 0)
         {
             this.transform.localPosition = initialPosition + Random.insideUnitSphere * shakeMagnitude;
             // dampingSpeed scales how fast the timer runs down. A shakeDuration of 0.5 with
             // dampingSpeed 2 shakes for 0.25 s.
-            _currenShakeTime -= Time.deltaTime * dampingSpeed;
+            _currentShakeTime -= Time.deltaTime * dampingSpeed;
         }
         else
         {
-            _currenShakeTime = 0;
+            _currentShakeTime = 0;
             this.transform.localPosition = initialPosition;
         }
     }
@@ -45,6 +45,6 @@ public class ScreenShake : MonoBehaviour {
     private void OnShootOnDust()
     {
         // A new hit restarts the timer instead of adding to it.
-        _currenShakeTime = shakeDuration;
+        _currentShakeTime = shakeDuration;
     }
 }
