@@ -9,14 +9,14 @@ public class SpawnPlayer : MonoBehaviour {
     {
         // Moves the first scavenger whose PlayerNum matches to this spawn point, shows it and its
         // indicator, then stops. If none match, nothing happens.
-        ScavengerAnimatonController [] panicos = GameObject.FindObjectsOfType<ScavengerAnimatonController>();
-        foreach (ScavengerAnimatonController panico in panicos)
+        ScavengerAnimatonController [] scavengers = GameObject.FindObjectsOfType<ScavengerAnimatonController>();
+        foreach (ScavengerAnimatonController scavenger in scavengers)
         {
-            if (panico.PlayerNum == Player)
+            if (scavenger.PlayerNum == Player)
             {
-                panico.transform.position = this.transform.position;
-                panico.gameObject.SetActive(true);
-                panico.GetComponent<Scavenger>().SetPlayerIndicatorActive(true);
+                scavenger.transform.position = this.transform.position;
+                scavenger.gameObject.SetActive(true);
+                scavenger.GetComponent<Scavenger>().SetPlayerIndicatorActive(true);
                 return;
             }
         }
