@@ -16,7 +16,7 @@ public class ArenaJobTests : Play
     private static Cannon RightCannon => Find("RightCannon").GetComponent<Cannon>();
 
     [Fact]
-    public void J3_the_stick_runs_the_scavenger_at_its_speed_with_animation_particles_and_steps()
+    public void The_stick_runs_the_scavenger_at_its_speed_with_animation_particles_and_steps()
     {
         var scavenger = Scavenger(PlayerNum.Player1);
         var particles = scavenger.GetComponent<ScavengerAnimatonController>().RunParticles;
@@ -35,7 +35,7 @@ public class ArenaJobTests : Play
     }
 
     [Fact]
-    public void J4_action_carries_a_piece_and_a_drop_counts_only_inside_the_robot_area()
+    public void Action_carries_a_piece_and_a_drop_counts_only_inside_the_robot_area()
     {
         var scavenger = Scavenger(PlayerNum.Player1).transform;
         var anchor = scavenger.GetComponent<PickObjectController>().AnchorReference;
@@ -67,7 +67,7 @@ public class ArenaJobTests : Play
     }
 
     [Fact]
-    public void J5_three_pieces_seat_the_first_in_the_cockpit_and_cannons_and_the_second_in_the_legs()
+    public void Three_pieces_seat_the_first_in_the_cockpit_and_cannons_and_the_second_in_the_legs()
     {
         Printed();
         Deliver(PlayerNum.Player1);
@@ -99,7 +99,7 @@ public class ArenaJobTests : Play
     }
 
     [Fact]
-    public void J6_the_legs_stick_walks_the_robot_and_the_cockpit_stick_turns_the_aim()
+    public void The_legs_stick_walks_the_robot_and_the_cockpit_stick_turns_the_aim()
     {
         Board();
         var robot = Find("Robot").transform;
@@ -126,7 +126,7 @@ public class ArenaJobTests : Play
     }
 
     [Fact]
-    public void J7_the_cockpit_action_fires_and_kills_the_scavengers_within_the_shoot_area()
+    public void The_cockpit_action_fires_and_kills_the_scavengers_within_the_shoot_area()
     {
         Board();
         Scavenger(PlayerNum.Player3).transform.position = RightCannon.ZoneOfShoot;
@@ -150,7 +150,7 @@ public class ArenaJobTests : Play
     }
 
     [Fact]
-    public void J8_a_killed_scavenger_drops_what_it_carries_only_and_is_removed_and_marked_on_the_HUD()
+    public void A_killed_scavenger_drops_what_it_carries_only_and_is_removed_and_marked_on_the_HUD()
     {
         Deliver(PlayerNum.Player1);
         Wait(0.6f);
@@ -179,7 +179,7 @@ public class ArenaJobTests : Play
     }
 
     [Fact]
-    public void J9_when_the_battery_runs_out_the_players_come_back_and_the_robot_shuts_down()
+    public void When_the_battery_runs_out_the_players_come_back_and_the_robot_shuts_down()
     {
         Board();
         Type("x200");
@@ -204,7 +204,7 @@ public class ArenaJobTests : Play
     }
 
     [Fact]
-    public void J10_victory_names_the_players_left_driving_and_player_1_restarts_after_3_s()
+    public void Victory_names_the_players_left_driving_and_player_1_restarts_after_3_s()
     {
         Board();
         Scavenger(PlayerNum.Player3).transform.position = RightCannon.ZoneOfShoot;

@@ -9,7 +9,7 @@ public class EditorMenuTests : Play
     public EditorMenuTests() => Arena();
 
     [Fact]
-    public void J11_the_editor_menu_seats_and_releases_players_and_sizes_the_aim_marker_and_the_ray()
+    public void The_editor_menu_seats_and_releases_players_and_sizes_the_aim_marker_and_the_ray()
     {
         var seats = new[] { "CockpitBone", "Robot", "RightCannon", "LeftCannon" }.Select(name => Find(name).GetComponent<Seat>()).ToList();
         Type("menu Activate cockpit");

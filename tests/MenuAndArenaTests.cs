@@ -5,7 +5,7 @@ using Xunit;
 public class MenuAndArenaTests : Play
 {
     [Fact]
-    public void J1_a_join_readies_its_slot_once_and_the_fourth_starts_the_game_3_s_later()
+    public void A_join_readies_its_slot_once_and_the_fourth_starts_the_game_3_s_later()
     {
         Assert.Contains("audio event:/Music/Menu start", Printed());
 
@@ -39,7 +39,7 @@ public class MenuAndArenaTests : Play
     }
 
     [Fact]
-    public void J2_the_arena_places_each_player_at_its_spawn_point_and_scatters_the_pieces()
+    public void The_arena_places_each_player_at_its_spawn_point_and_scatters_the_pieces()
     {
         Arena();
 
